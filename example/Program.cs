@@ -22,19 +22,22 @@ public static class Program
                 continue;
             float time = float.Parse(words[0], CultureInfo.InvariantCulture);
             KeyCode[] keys = words.Skip(1).Select(Enum.Parse<KeyCode>).ToArray();
-            RunTo(keys.Length == 0 ? time : time - Engine.step);
-            if (keys.Length > 0 && !Engine.quit)
-                Engine.Frame(keys);
+            Play(time, keys);
             Console.WriteLine(Status());
         }
         if (Engine.quit)
             Console.WriteLine("Quit");
     }
 
-    public static void RunTo(float time)
+    /// <summary>
+    /// Lets the clock run to time; keys, if any, go down in the frame that ends there.
+    /// </summary>
+    public static void Play(float time, params KeyCode[] keys)
     {
-        while (!Engine.quit && Time.time + Engine.step / 2 < time)
+        while (!Engine.quit && Time.time + Engine.step / 2 < time - (keys.Length > 0 ? Engine.step : 0))
             Engine.Frame();
+        if (keys.Length > 0 && !Engine.quit)
+            Engine.Frame(keys);
     }
 
     static string Status()
