@@ -17,7 +17,7 @@ public static class Program
         string line;
         while (!Engine.quit && (line = Console.ReadLine()) != null)
         {
-            string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] words = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 continue;
             float time = float.Parse(words[0], CultureInfo.InvariantCulture);

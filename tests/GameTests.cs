@@ -19,7 +19,9 @@ public class GameTests
 
     public GameTests()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt"));
+        string prefs = Path.Combine(Path.GetTempPath(), "night-forest-tests.txt");
+        File.Delete(prefs);
+        Environment.SetEnvironmentVariable("PLAYERPREFS", prefs);
         Boot();
     }
 

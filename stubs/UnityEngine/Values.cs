@@ -55,15 +55,7 @@ namespace UnityEngine
     {
         public float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+        public static Quaternion identity => new Quaternion { w = 1 };
     }
 
     public struct Color
@@ -144,12 +136,8 @@ namespace UnityEngine
 
         public Color Evaluate(float time)
         {
-            if (time <= colorKeys[0].time)
-                return colorKeys[0].color;
-            if (time >= colorKeys[colorKeys.Length - 1].time)
-                return colorKeys[colorKeys.Length - 1].color;
-            GradientColorKey last = colorKeys.Last(k => k.time <= time), next = colorKeys.First(k => k.time > time);
-            return Color.Lerp(last.color, next.color, (time - last.time) / (next.time - last.time));
+            Func<Func<Color, float>, float> channel = c => new AnimationCurve(colorKeys.Select(k => new Keyframe(k.time, c(k.color))).ToArray()).Evaluate(time);
+            return new Color(channel(c => c.r), channel(c => c.g), channel(c => c.b), channel(c => c.a));
         }
     }
 }
