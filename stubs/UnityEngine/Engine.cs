@@ -28,12 +28,12 @@ namespace UnityEngine
         static bool loading, focused = true;
 
         /// <summary>
-        /// Starts afresh, as a new run of the program: clears every object and the clock, then loads scene 0.
+        /// Starts afresh, as a new run of the program: clears the clock, then loads scene 0, which
+        /// destroys every object, kept ones included.
         /// </summary>
         public static void Start(params Action[] sceneBuilders)
         {
-            foreach (GameObject go in objects.Where(go => go.transform.parent == null).ToList())
-                Kill(go);
+            objects.ForEach(go => go.kept = false);
             invokes.Clear();
             routines.Clear();
             doomed.Clear();
