@@ -36,8 +36,9 @@ public class EnableManager : MonoBehaviour
             }
             Destroy(t.gameObject);
             all.RemoveAt(0);
-            // Removing index 0 shifts every entry down by one, so c must follow.
-            c--;
+            // Removing index 0 shifts every entry down by one, so c must follow, unless index 0 was
+            // never switched on.
+            if (c > 0) c--;
         }
         if (c > -1 && c < all.Count)
         {

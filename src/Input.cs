@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Fires eventName when a second key press follows the first within buffer seconds. A firstPressed
-/// of 0 means no press is pending.
+/// Fires eventName when a press of one key follows a press of the other within buffer seconds. A
+/// firstPressed of 0 means no press is pending.
 /// </summary>
 [System.Serializable]
 public class DoubleInupt {
@@ -10,6 +10,7 @@ public class DoubleInupt {
     public KeyCode rightKey;
     public string eventName;
     float firstPressed;
+    bool firstLeft;
 
     [HideInInspector] public bool leftPressed;
     [HideInInspector] public bool rightPressed;
@@ -19,7 +20,8 @@ public class DoubleInupt {
         leftPressed = rightPressed = false;
         if (Input.GetKeyDown(leftKey)) {
             leftPressed = true;
-            if (firstPressed == 0)
+            // A second press of the same key becomes the new first press; only the partner fires.
+            if (firstPressed == 0 || firstLeft)
                 firstPressed = Time.time;
             else {
                 // A press that is too late becomes the new first press instead of being ignored.
@@ -30,10 +32,11 @@ public class DoubleInupt {
                 else
                     firstPressed = Time.time;
             }
+            firstLeft = true;
         }
         if (Input.GetKeyDown(rightKey)) {
             rightPressed = true;
-            if (firstPressed == 0)
+            if (firstPressed == 0 || !firstLeft)
                 firstPressed = Time.time;
             else {
                 if (firstPressed > Time.time - buffer) {
@@ -43,6 +46,7 @@ public class DoubleInupt {
                 else
                     firstPressed = Time.time;
             }
+            firstLeft = false;
         }
         return false;
     }

@@ -31,6 +31,8 @@ public class MenuController : MonoBehaviour
             t = target.customTime;
         }
 
+        // A move that is still animating is stopped, so only one coroutine drives the camera.
+        StopAllCoroutines();
         StartCoroutine(Utils.AnimationCoroutine(animation, t, MoveCallback));
     }
 

@@ -208,6 +208,7 @@ public class GameTests
             forest = new GameObject("Forest").transform;
             Add(Add(forest, 0), 1);
             Add(forest, 5);
+            Add(forest, -1);
             leaf = Add(forest, 30);
             EnableManager enabler = new GameObject("Enabler").AddComponent<EnableManager>();
             enabler.forest = forest;
