@@ -152,9 +152,9 @@ public static class Scenes
         input.allEvent = "all";
     }
 
-    static DoubleInupt Pair(KeyCode left, KeyCode right, string eventName)
+    static DoubleInput Pair(KeyCode left, KeyCode right, string eventName)
     {
-        return new DoubleInupt { leftKey = left, rightKey = right, eventName = eventName };
+        return new DoubleInput { leftKey = left, rightKey = right, eventName = eventName };
     }
 
     static MenuTarget AddTarget(string name, float x, string selectEvent)

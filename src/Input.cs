@@ -5,7 +5,7 @@ using UnityEngine;
 /// firstPressed of 0 means no press is pending.
 /// </summary>
 [System.Serializable]
-public class DoubleInupt {
+public class DoubleInput {
     public KeyCode leftKey;
     public KeyCode rightKey;
     public string eventName;
@@ -60,7 +60,7 @@ public class DoubleInupt {
 public class InputController : MonoBehaviour {
     float[] lastPress;
 
-    public DoubleInupt[] inputs;
+    public DoubleInput[] inputs;
 
     public string anyEvent;
     public string leftEvent;
@@ -74,7 +74,7 @@ public class InputController : MonoBehaviour {
     void OnEnable() {
         lastPress = new float[inputs.Length];
         int i = 0;
-        foreach (DoubleInupt inp in inputs) {
+        foreach (DoubleInput inp in inputs) {
             inp.buffer = inputBuffer;
             // -100 makes sure no pair counts as recent before it has actually fired.
             lastPress[i] = -100;
@@ -84,7 +84,7 @@ public class InputController : MonoBehaviour {
 
     void Update() {
         for (int i=0; i<inputs.Length; i++) {
-            DoubleInupt inp = inputs[i];
+            DoubleInput inp = inputs[i];
 
             if (inp.Check()) {
                 Messenger.Broadcast(anyEvent);
