@@ -96,11 +96,11 @@ public class NoteController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unity passes true when focus is gained. Losing focus records the moment, and regaining it
-    /// adds the time away to pausedTime, so time spent unfocused never advances the song clock.
+    /// Losing focus records the moment, and regaining it adds the time away to pausedTime, so time
+    /// spent unfocused never advances the song clock.
     /// </summary>
-    void OnApplicationFocus(bool paused) {
-        if (!paused)
+    void OnApplicationFocus(bool hasFocus) {
+        if (!hasFocus)
             lastPausedTime = Time.realtimeSinceStartup;
         else
             pausedTime += Time.realtimeSinceStartup - lastPausedTime;
@@ -153,10 +153,10 @@ public class NoteController : MonoBehaviour {
     }
 
     void Update() {
-        float _t = Time.realtimeSinceStartup - pausedTime;
+        float now = Time.realtimeSinceStartup - pausedTime;
         // Scaled by timeScale, so slow motion also slows the note clock.
-        deltaTime = (_t - realTime) * Time.timeScale;
-        realTime = _t;
+        deltaTime = (now - realTime) * Time.timeScale;
+        realTime = now;
 
         if (!started)
             return;
