@@ -163,7 +163,7 @@ public class NoteController : MonoBehaviour {
 
         // The hit window shrinks or grows with timeScale, keeping it the same in song time.
         beatThreshold = startBeatThreshold * Time.timeScale;
-        score = (float)hitBeats / (float)totalBeats;
+        score = (float)hitBeats / totalBeats;
 
         time += deltaTime;
         DisplayNote(time1, 0);

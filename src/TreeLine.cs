@@ -59,7 +59,7 @@ public class TreeLine : MonoBehaviour {
 		for (int i=0; i<treeMaterials.Count; i++) {
 			// Position along the gradient wraps into [0, 1). With 4 trees, frequency 1 and phase
 			// 0.5, tree 1 gets 0.75 and tree 2 gets 0.
-			treeMaterials[i].SetColor("_Color", colorGradient.Evaluate(((float)i / (float)treeMaterials.Count * colorFrequency + colorPhase) % 1f));
+			treeMaterials[i].SetColor("_Color", colorGradient.Evaluate(((float)i / treeMaterials.Count * colorFrequency + colorPhase) % 1f));
 		}
 	}
 
@@ -95,7 +95,7 @@ public class TreeLine : MonoBehaviour {
 	public void SpaceTrees() {
 		for (int i=0; i<trees.Count; i++) {
 			// iter runs over [0, 1), so 4 trees over a length of 48 sit at z 0, 12, 24 and 36.
-			float iter = (float)i / (float)trees.Count;
+			float iter = (float)i / trees.Count;
 			
 			trees[i].transform.localPosition = new Vector3(
 				Mathf.Lerp(xCurveMin, xCurveMax, xCurve.Evaluate(iter * xCurveLoops)),
