@@ -22,13 +22,13 @@ public class EndScreen : MonoBehaviour
             AddText("New highscore!");
         }
         Save.AddHighscore(NoteController.score, "NUL", levelIndex);
-        // FadeAlpha.FadeIn and FadeOut are private and called by name through Invoke, so renaming
-        // them breaks this silently.
         Save.i.notesPressed += FindObjectOfType<NoteController>().hitBeats;
         Save.i.walks[levelIndex]++;
         Save.SaveGame();
 
         // Staggered fade-in: with fadeDelay 0.5 and two lines, they start at 0s and 0.5s.
+        // FadeAlpha.FadeIn and FadeOut are private and called by name through Invoke, so renaming
+        // them breaks this silently.
         for (int i = 0; i < all.Count; i++)
         {
             all[i].GetComponent<FadeAlpha>().Invoke("FadeIn", fadeDelay * i);
@@ -48,7 +48,7 @@ public class EndScreen : MonoBehaviour
         {
             all[i].GetComponent<FadeAlpha>().Invoke("FadeOut", fadeDelay * i);
         }
-        // Wait for the last fade-out to start plus one second: two lines at 0.5 give 2s.
+        // One fadeDelay a line plus one second: two lines at 0.5 give 2s.
         Invoke("ReturnToMenu", all.Count * fadeDelay + 1f);
     }
 
