@@ -7,13 +7,13 @@ public class EnableManager : MonoBehaviour
     public Transform forest;
     public Transform tracker;
     public float maxDistance = 50f;
-    int c;
+    int enabledCount;
 
     void OnEnable()
     {
         all = forest.GetAllSubChildren();
-        // Sorted nearest-first by z, so index 0 is always the next object to be passed and c walks
-        // forward through objects not yet switched on.
+        // Sorted nearest-first by z, so index 0 is always the next object to be passed and the
+        // enabledCount objects at the front are the ones switched on.
         all = all.OrderBy(a => a.position.z).ToList();
         for (int i = 0; i < all.Count; i++)
         {
@@ -36,16 +36,16 @@ public class EnableManager : MonoBehaviour
             }
             Destroy(t.gameObject);
             all.RemoveAt(0);
-            // Removing index 0 shifts every entry down by one, so c must follow, unless index 0 was
-            // never switched on.
-            if (c > 0) c--;
+            // Removing index 0 shifts every entry down by one, so enabledCount must follow, unless
+            // index 0 was never switched on.
+            if (enabledCount > 0) enabledCount--;
         }
-        if (c > -1 && c < all.Count)
+        if (enabledCount > -1 && enabledCount < all.Count)
         {
-            if (all[c].position.z < tracker.position.z + maxDistance)
+            if (all[enabledCount].position.z < tracker.position.z + maxDistance)
             {
-                all[c].gameObject.SetActive(true);
-                c++;
+                all[enabledCount].gameObject.SetActive(true);
+                enabledCount++;
                 // Recurse so every object within range is switched on this frame, not one per
                 // frame.
                 Update();
